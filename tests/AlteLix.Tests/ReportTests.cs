@@ -14,7 +14,7 @@ namespace AlteLix.Tests
     {
         static readonly Assembly App = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, "AlteLix.exe"));
 
-        static string Run(string resource, string report, string servers, string[] list, string days = null)
+        static string Run(string resource, string report, string servers, string days = null)
         {
             byte[] data = (byte[])App.GetType("AlteLix.Properties.Resources")
                 .GetProperty(resource, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -30,7 +30,7 @@ namespace AlteLix.Tests
                     .AddArgument(Path.Combine(AppContext.BaseDirectory, "CimServers.psm1")).AddArgument(drive).Invoke();
                 Result.Commands.Clear();
                 Result.AddScript(script);
-                Result.AddParameter("ComputerList", list);
+                Result.AddParameter("ComputerList", new[] { "ghost", "web1", "db1" });
                 if (days != null)
                 {
                     Result.AddParameter("ServiceName", days);
@@ -51,8 +51,7 @@ namespace AlteLix.Tests
                 Add-StubInstance web1 Win32_Service @{Name='Spooler'; DisplayName='Print Spooler'; StartMode='Auto'; State='Stopped'},
                     @{Name='W32Time'; DisplayName='Windows Time'; StartMode='Auto'; State='Running'},
                     @{Name='Fax'; DisplayName='Fax'; StartMode='Manual'; State='Stopped'}
-                Add-StubInstance db1 Win32_Service @{Name='MSSQLSERVER'; DisplayName='SQL Server'; StartMode='Auto'; State='Stopped'}",
-                new[] { "ghost", "web1", "db1" });
+                Add-StubInstance db1 Win32_Service @{Name='MSSQLSERVER'; DisplayName='SQL Server'; StartMode='Auto'; State='Stopped'}");
             Assert.Contains("<td>web1</td><td>Spooler</td><td>Print Spooler</td><td>Stopped</td>", html);
             Assert.Contains("<td>db1</td><td>MSSQLSERVER</td><td>SQL Server</td><td>Stopped</td>", html);
             Assert.DoesNotContain("W32Time", html);
@@ -67,8 +66,7 @@ namespace AlteLix.Tests
                 Add-StubInstance web1 Win32_QuickFixEngineering @{HotFixID='KB5001'; Description='Security Update'; InstalledOn=$recent},
                     @{HotFixID='KB4001'; Description='Update'; InstalledOn='1/15/2020'},
                     @{HotFixID='KB3001'; Description='Update'; InstalledOn=$null}
-                Add-StubInstance db1 Win32_QuickFixEngineering @{HotFixID='KB5002'; Description='Update'; InstalledOn=$recent}",
-                new[] { "ghost", "web1", "db1" }, "30");
+                Add-StubInstance db1 Win32_QuickFixEngineering @{HotFixID='KB5002'; Description='Update'; InstalledOn=$recent}", "30");
             string recent = DateTime.Now.AddDays(-3).ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             Assert.Contains($"\"web1\",\"KB5001\",\"Security Update\",\"{recent}\"", csv);
             Assert.Contains($"\"db1\",\"KB5002\",\"Update\",\"{recent}\"", csv);
@@ -81,8 +79,7 @@ namespace AlteLix.Tests
         {
             string text = Run("uptime", "ServerUptime.txt", @"
                 Add-StubInstance web1 Win32_OperatingSystem @{LastBootUpTime=(Get-Date).AddDays(-3).AddHours(-5).AddMinutes(-1)}
-                Add-StubInstance db1 Win32_OperatingSystem @{LastBootUpTime=(Get-Date).AddHours(-2).AddMinutes(-1)}",
-                new[] { "ghost", "web1", "db1" });
+                Add-StubInstance db1 Win32_OperatingSystem @{LastBootUpTime=(Get-Date).AddHours(-2).AddMinutes(-1)}");
             Assert.Matches(@"web1 .*Uptime: 3 days 5 hours", text);
             Assert.Matches(@"db1 .*Uptime: 0 days 2 hours", text);
         }
@@ -94,8 +91,7 @@ namespace AlteLix.Tests
                 Add-StubInstance web1 Win32_OperatingSystem @{Caption='Microsoft Windows Server 2019 Standard'; Version='10.0.17763'}
                 Add-StubInstance web1 Win32_ComputerSystem @{Manufacturer='Dell Inc.'; Model='PowerEdge R640'; TotalPhysicalMemory=17179869184}
                 Add-StubInstance db1 Win32_OperatingSystem @{Caption='Microsoft Windows Server 2022 Datacenter'; Version='10.0.20348'}
-                Add-StubInstance db1 Win32_ComputerSystem @{Manufacturer='HPE'; Model='ProLiant DL380'; TotalPhysicalMemory=68719476736}",
-                new[] { "ghost", "web1", "db1" });
+                Add-StubInstance db1 Win32_ComputerSystem @{Manufacturer='HPE'; Model='ProLiant DL380'; TotalPhysicalMemory=68719476736}");
             Assert.Contains("\"web1\",\"Microsoft Windows Server 2019 Standard\",\"10.0.17763\",\"Dell Inc.\",\"PowerEdge R640\",\"16\"", csv);
             Assert.Contains("\"db1\",\"Microsoft Windows Server 2022 Datacenter\",\"10.0.20348\",\"HPE\",\"ProLiant DL380\",\"64\"", csv);
         }
@@ -107,8 +103,7 @@ namespace AlteLix.Tests
                 Add-StubInstance web1 Win32_Processor @{LoadPercentage=20}, @{LoadPercentage=60}
                 Add-StubInstance web1 Win32_OperatingSystem @{TotalVisibleMemorySize=16000000; FreePhysicalMemory=4000000}
                 Add-StubInstance db1 Win32_Processor @{LoadPercentage=5}
-                Add-StubInstance db1 Win32_OperatingSystem @{TotalVisibleMemorySize=8000000; FreePhysicalMemory=6000000}",
-                new[] { "ghost", "web1", "db1" });
+                Add-StubInstance db1 Win32_OperatingSystem @{TotalVisibleMemorySize=8000000; FreePhysicalMemory=6000000}");
             Assert.Contains("web1  CPU: 40 %  Memory used: 75 %", text);
             Assert.Contains("db1  CPU: 5 %  Memory used: 25 %", text);
         }
