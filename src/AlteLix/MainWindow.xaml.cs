@@ -100,14 +100,13 @@ namespace AlteLix
                     script = reader.ReadToEnd();
                 }
                 CallPSViaObjectWithTwoPara(script, Servers);
+                Dispatcher.Invoke(() => MessageBox.Show("Please find Output at c:\\temp\\RunningService.htm"));
 
             });
 
             thr1.SetApartmentState(ApartmentState.STA);
             thr1.IsBackground = true;
             thr1.Start();
-            thr1.Join();              
-            MessageBox.Show("Please find Output at c:\\temp\\RunningService.htm");
 
         }
 
@@ -120,7 +119,7 @@ namespace AlteLix
             }
 
             var days = Microsoft.VisualBasic.Interaction.InputBox("Please Enter days to get installed KBs", "Please Enter days to get installed KBs", "", -1, -1);
-            if (days == "")
+            if (!int.TryParse(days, out _))
             {
                 MessageBox.Show("Please enter days in numeric");
 
@@ -143,13 +142,12 @@ namespace AlteLix
                         script = reader.ReadToEnd();
                     }
                     CallPSViaObject(script, Servers, days);
+                    Dispatcher.Invoke(() => MessageBox.Show("Please find Output at C:\\temp\\installedKB.csv"));
                 });
 
                 thr1.SetApartmentState(ApartmentState.STA);
                 thr1.IsBackground = true;
                 thr1.Start();
-                thr1.Join();
-                MessageBox.Show("Please find Output at C:\\temp\\installedKB.csv");
             }
 
         }
@@ -177,13 +175,12 @@ namespace AlteLix
                     script = reader.ReadToEnd();
                 }
                 CallPSViaObjectWithTwoPara(script, serverlist);
+                Dispatcher.Invoke(() => MessageBox.Show("Please find Output at c:\\temp\\ServerUptime.txt"));
             });
 
             thr1.SetApartmentState(ApartmentState.STA);
             thr1.IsBackground = true;
             thr1.Start();
-            thr1.Join();
-            MessageBox.Show("Please find Output at c:\\temp\\ServerUptime.txt");
 
         }
 
@@ -210,13 +207,12 @@ namespace AlteLix
                     script = reader.ReadToEnd();
                 }
                 CallPSViaObjectWithTwoPara(script, serverlist);
+                Dispatcher.Invoke(() => MessageBox.Show("Please find Output at C:\\temp\\serverinfo.csv"));
             });
 
             thr1.SetApartmentState(ApartmentState.STA);
             thr1.IsBackground = true;
             thr1.Start();
-            thr1.Join();
-            MessageBox.Show("Please find Output at C:\\temp\\serverinfo.csv");
 
         }
 
@@ -243,13 +239,12 @@ namespace AlteLix
                     script = reader.ReadToEnd();
                 }
                 CallPSViaObjectWithTwoPara(script, serverlist);
+                Dispatcher.Invoke(() => MessageBox.Show("Please find Output at C:\\temp\\cpumem.txt"));
             });
 
             thr1.SetApartmentState(ApartmentState.STA);
             thr1.IsBackground = true;
             thr1.Start();
-            thr1.Join();
-            MessageBox.Show("Please find Output at C:\\temp\\cpumem.txt");
 
         }
     }
