@@ -90,9 +90,9 @@ namespace AlteLix
                 List<string> Servers = new List<string>();
                 foreach (string line in serverlist)
                 {
-                    Servers.Add(line.ToString());
+                    Servers.Add(line);
                 }
-                byte[] data = (byte[])AlteLix.Properties.Resources.AutoSNotS;
+                byte[] data = AlteLix.Properties.Resources.AutoSNotS;
                 var stream = new MemoryStream(data);
                 string script;
                 using (var reader = new StreamReader(stream))
@@ -131,10 +131,10 @@ namespace AlteLix
                     List<string> Servers = new List<string>();
                     foreach (string line in serverlist)
                     {
-                        Servers.Add(line.ToString());
+                        Servers.Add(line);
                     }
 
-                    byte[] data = (byte[])AlteLix.Properties.Resources.InstalledKB;
+                    byte[] data = AlteLix.Properties.Resources.InstalledKB;
                     var stream = new MemoryStream(data);
                     string script;
                     using (var reader = new StreamReader(stream))
@@ -165,9 +165,9 @@ namespace AlteLix
                 List<string> Servers = new List<string>();
                 foreach (string line in serverlist)
                 {
-                    Servers.Add(line.ToString());
+                    Servers.Add(line);
                 }
-                byte[] data = (byte[])AlteLix.Properties.Resources.uptime;
+                byte[] data = AlteLix.Properties.Resources.uptime;
                 var stream = new MemoryStream(data);
                 string script;
                 using (var reader = new StreamReader(stream))
@@ -197,9 +197,9 @@ namespace AlteLix
                 List<string> Servers = new List<string>();
                 foreach (string line in serverlist)
                 {
-                    Servers.Add(line.ToString());
+                    Servers.Add(line);
                 }
-                byte[] data = (byte[])AlteLix.Properties.Resources.serverinfo;
+                byte[] data = AlteLix.Properties.Resources.serverinfo;
                 var stream = new MemoryStream(data);
                 string script;
                 using (var reader = new StreamReader(stream))
@@ -229,9 +229,9 @@ namespace AlteLix
                 List<string> Servers = new List<string>();
                 foreach (string line in serverlist)
                 {
-                    Servers.Add(line.ToString());
+                    Servers.Add(line);
                 }
-                byte[] data = (byte[])AlteLix.Properties.Resources.cpumem;
+                byte[] data = AlteLix.Properties.Resources.cpumem;
                 var stream = new MemoryStream(data);
                 string script;
                 using (var reader = new StreamReader(stream))
