@@ -22,13 +22,13 @@ namespace AlteLix
 
         public void CallPSViaObject(string ScriptString, Object ServerList, Object SecondPara)
         {
-            using (PowerShell Result = PowerShell.Create())
+            using (PowerShell Shell = PowerShell.Create())
             {
-                Result.AddScript(ScriptString);
-                Result.AddParameter("ComputerList", ServerList);
-                Result.AddParameter("ServiceName", SecondPara);
+                Shell.AddScript(ScriptString);
+                Shell.AddParameter("ComputerList", ServerList);
+                Shell.AddParameter("ServiceName", SecondPara);
                 
-                Collection<PSObject> results = Result.Invoke();
+                Collection<PSObject> results = Shell.Invoke();
                 foreach (var item in results)
                 {
                     if (item != null)
@@ -40,11 +40,11 @@ namespace AlteLix
 
         public void CallPSViaObjectWithTwoPara(string ScriptString ,Object ServerList )
          {
-             using (PowerShell Result = PowerShell.Create())
+             using (PowerShell Shell = PowerShell.Create())
             {
-                Result.AddScript(ScriptString);
-                Result.AddParameter("ComputerList", ServerList);
-                Collection<PSObject> results = Result.Invoke();
+                Shell.AddScript(ScriptString);
+                Shell.AddParameter("ComputerList", ServerList);
+                Collection<PSObject> results = Shell.Invoke();
                 foreach (var item in results)
                 {
                     if (item != null)

@@ -24,19 +24,19 @@ namespace AlteLix.Tests
                 script = reader.ReadToEnd();
             }
             string drive = Directory.CreateTempSubdirectory().FullName;
-            using (PowerShell Result = PowerShell.Create())
+            using (PowerShell Shell = PowerShell.Create())
             {
-                Result.AddScript("Import-Module $args[0]; Set-StubDrive $args[1]; " + servers)
+                Shell.AddScript("Import-Module $args[0]; Set-StubDrive $args[1]; " + servers)
                     .AddArgument(Path.Combine(AppContext.BaseDirectory, "CimServers.psm1")).AddArgument(drive).Invoke();
-                Result.Commands.Clear();
-                Result.AddScript(script);
-                Result.AddParameter("ComputerList", new[] { "ghost", "web1", "db1" });
+                Shell.Commands.Clear();
+                Shell.AddScript(script);
+                Shell.AddParameter("ComputerList", new[] { "ghost", "web1", "db1" });
                 if (days != null)
                 {
-                    Result.AddParameter("ServiceName", days);
+                    Shell.AddParameter("ServiceName", days);
                 }
-                Result.Invoke();
-                Assert.Empty(Result.Streams.Error);
+                Shell.Invoke();
+                Assert.Empty(Shell.Streams.Error);
             }
             string text = File.ReadAllText(Path.Combine(drive, "temp", report));
             Assert.Matches("ghost\\W.*not reachable", text);
